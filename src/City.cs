@@ -1,0 +1,40 @@
+using System;
+
+namespace WELROFEN.MapsDXNet
+{
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public class City
+    {
+        public string Country { get; set; }
+        public string Town { get; set; }
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+
+        /// <summary>
+        /// The line is split on every comma with no quoting, so a field that holds a comma shifts
+        /// the fields after it. A null line throws, because Split runs before the try.
+        /// </summary>
+        public static City FromCsv(string csvLine)
+        {
+            string[] values = csvLine.Split(',');
+            City City = new City();
+            try
+            {
+                City.Country = values[0];
+                City.Town = values[1];
+                // The number is parsed with the current culture. A missing or bad field blanks the
+                // whole city to "" and 0, 0.
+                City.Latitude = Double.Parse(values[2]);
+                City.Longitude = Double.Parse(values[3]);
+            }
+            catch
+            {
+                City.Country = "";
+                City.Town = "";
+                City.Latitude = 0;
+                City.Longitude = 0;
+            }
+            return City;
+        }
+    }
+}
