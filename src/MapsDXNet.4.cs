@@ -51,7 +51,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 		// the shapefile is looked up in the DLL's folder. For example,
 		// ...\lc.mapsdxnet\WELROFEN.MapsDXNet.dll and "Countries.shp" give
 		// ...\lc.mapsdxnet\Countries.shp.
-		Uri uri = new Uri(AssemblyName);
+		Uri uri = new Uri(Path.Combine(FilesFolder, Path.GetFileName(AssemblyName)));
 		if (cartesian)
 		{
 			// Attribute text in the .dbf is decoded as Windows-1252.
@@ -184,7 +184,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 		// list empty, so it is read again on the next call.
 		if (Countries.Count == 0)
 		{
-			var path = Path.Combine(AssemblyPath, "countries.csv");
+			var path = Path.Combine(FilesFolder, "countries.csv");
 			// Identical lines are dropped before parsing, so a duplicated line gives one entry.
 			Countries = File.ReadAllLines(path).Distinct().Select(v => Country.FromCsv(v)).ToList();
 		}
@@ -194,7 +194,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 	{
 		if (Cities.Count == 0)
 		{
-			var path = Path.Combine(AssemblyPath, "cities.csv");
+			var path = Path.Combine(FilesFolder, "cities.csv");
 			// Identical lines are dropped before parsing, so a duplicated line gives one entry.
 			// cities.csv is read from the DLL's folder.
 			Cities = File.ReadAllLines(path).Distinct().Select(v => City.FromCsv(v)).ToList();

@@ -295,7 +295,7 @@ namespace WELROFEN.MapsDXNet
 		/// Searches only the assembly folder itself, not subfolders. It returns names without
 		/// extension, e.g. "world" for world.shp, and an empty array when there are none.
 		/// </summary>
-		public string[] AvailableMaps { get { return Directory.GetFiles(AssemblyPath, "*.shp").Select(f => Path.GetFileNameWithoutExtension(f)).ToArray(); } }
+		public string[] AvailableMaps { get { return Directory.GetFiles(FilesFolder, "*.shp").Select(f => Path.GetFileNameWithoutExtension(f)).ToArray(); } }
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public bool BubbleChartLegendVisible { get; set; }
