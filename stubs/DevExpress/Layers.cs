@@ -57,19 +57,31 @@ namespace DevExpress.XtraMap
         public IMapDataAdapter Data
         {
             get => data;
-            set { data = value; if (Map != null) LoadData(); }
+            set { data = value; if (Map != null && data != null) Map.RequestLoad(this); }
         }
 
         internal override void Attach(MapControl map)
         {
             base.Attach(map);
-            if (data != null) LoadData();
+            if (data != null) map.RequestLoad(this);
         }
 
-        private void LoadData()
+        /// <summary>Loads the data, as the map's message loop gets to it, as long as the layer is still in that map.</summary>
+        internal void LoadData(MapControl map, IMapDataAdapter requested)
         {
-            if (data is MapDataAdapterBase adapter)
-                adapter.Load();
+            if (Map != map || data != requested)
+                return;
+            try
+            {
+                if (data is MapDataAdapterBase adapter)
+                    adapter.Load();
+            }
+            catch (Exception ex)
+            {
+                // As a data source that can't be read: the layer stays empty.
+                System.Diagnostics.Trace.WriteLine("Map layer data not loaded: " + ex.Message);
+                return;
+            }
             data.Items.Changed -= Invalidate;
             data.Items.Changed += Invalidate;
             Invalidate();

@@ -91,6 +91,27 @@ namespace DevExpress.XtraMap
             set { centerPoint = value; Invalidate(); }
         }
 
+        private readonly List<Action> pendingLoads = new List<Action>();
+
+        /// <summary>Layer data loads once the message loop runs, as it does in the background for DevExpress.</summary>
+        internal void RequestLoad(VectorItemsLayer layer)
+        {
+            IMapDataAdapter data = layer.Data;
+            Action load = () => layer.LoadData(this, data);
+            if (IsHandleCreated)
+                BeginInvoke(load);
+            else
+                pendingLoads.Add(load);
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            foreach (Action load in pendingLoads)
+                BeginInvoke(load);
+            pendingLoads.Clear();
+        }
+
         void ISupportInitialize.BeginInit() { }
         void ISupportInitialize.EndInit() { }
 
