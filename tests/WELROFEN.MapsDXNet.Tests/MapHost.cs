@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -42,10 +46,55 @@ namespace WELROFEN.MapsDXNet.Tests
             return true;
         }
 
+        /// <summary>
+        /// Copies the delivered map under another name into the control's folder, for a test to
+        /// change; the copy is removed with the host.
+        /// </summary>
+        public string CopyMap(string name)
+        {
+            copies.Add(name);
+            foreach (string extension in new[] { ".shp", ".shx", ".dbf" })
+                File.Copy(Path.Combine(Map.FilesFolder, "countries" + extension), Path.Combine(Map.FilesFolder, name + extension), true);
+            return name;
+        }
+
+        private readonly List<string> copies = new List<string>();
+
+        /// <summary>
+        /// Makes the call while a user answers the dialog it opens: xdotool types the text, if any,
+        /// then presses the key, again until the call returns.
+        /// </summary>
+        public static T Answering<T>(Func<T> call, string key = "Return", string text = null)
+        {
+            bool done = false;
+            var user = new Thread(() =>
+            {
+                while (!Volatile.Read(ref done))
+                {
+                    Thread.Sleep(800);
+                    if (Volatile.Read(ref done)) break;
+                    if (text != null) Xdotool("type", "--delay", "10", text);
+                    Xdotool("key", key);
+                }
+            });
+            user.Start();
+            try { return call(); }
+            finally { Volatile.Write(ref done, true); user.Join(); }
+        }
+
+        private static void Xdotool(params string[] args)
+        {
+            using var process = Process.Start(new ProcessStartInfo("xdotool", string.Join(" ", args.Select(a => "'" + a + "'"))) { UseShellExecute = false });
+            process.WaitForExit();
+        }
+
         public void Dispose()
         {
             Form.Close();
             Form.Dispose();
+            foreach (string name in copies)
+                foreach (string file in Directory.GetFiles(Map.FilesFolder, name + "*"))
+                    File.Delete(file);
         }
     }
 }
