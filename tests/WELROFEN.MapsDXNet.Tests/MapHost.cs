@@ -82,6 +82,9 @@ namespace WELROFEN.MapsDXNet.Tests
             finally { Volatile.Write(ref done, true); user.Join(); }
         }
 
+        /// <summary>A click of the mouse's left button at that point of the screen, as a user makes it.</summary>
+        public static void ClickAt(System.Drawing.Point screen) => Xdotool("mousemove", screen.X.ToString(), screen.Y.ToString(), "click", "1");
+
         private static void Xdotool(params string[] args)
         {
             using var process = Process.Start(new ProcessStartInfo("xdotool", string.Join(" ", args.Select(a => "'" + a + "'"))) { UseShellExecute = false });
