@@ -288,13 +288,12 @@ namespace DevExpress.XtraMap
         {
             g.Clear(Enabled ? BackColor : ControlPaint.Light(BackColor));
             g.SmoothingMode = SmoothingMode.AntiAlias;
-            foreach (LayerBase layer in Layers.ToList())
-            {
-                if (layer is ImageLayer image && image.DataProvider is OpenStreetMapDataProvider provider)
+            // Layer by layer in order, the tile layers under the item layers.
+            foreach (ImageLayer image in Layers.OfType<ImageLayer>().ToList())
+                if (image.DataProvider is OpenStreetMapDataProvider provider)
                     DrawTiles(g, provider, zoomLevel, centerPoint, new Rectangle(Point.Empty, ClientSize));
-                else if (layer is VectorItemsLayer vector)
-                    DrawItems(g, vector);
-            }
+            foreach (VectorItemsLayer vector in Layers.OfType<VectorItemsLayer>().ToList())
+                DrawItems(g, vector);
             foreach (var overlay in Overlays)
                 DrawOverlay(g, overlay);
             if (MiniMap != null)
