@@ -73,7 +73,7 @@ namespace WELROFEN.MapsDXNet.Tests
                 {
                     Thread.Sleep(800);
                     if (Volatile.Read(ref done)) break;
-                    if (text != null) Xdotool("type", "--delay", "10", text);
+                    if (text != null) { Xdotool("key", "ctrl+a"); Xdotool("type", "--delay", "10", text); }
                     Xdotool("key", key);
                 }
             });
