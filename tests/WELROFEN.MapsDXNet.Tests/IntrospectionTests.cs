@@ -16,6 +16,11 @@ namespace WELROFEN.MapsDXNet.Tests
             Assert.Contains("xZoomLevel", host.Map.Properties);
             Assert.Equal("2.02", host.Map.Version);
             Assert.Equal("WELROFEN.MapsDXNet v2.02", host.Map.MessageBoxCaption);
+            // The folder of AssemblyPath and AssemblyName is in lower case; FilesFolder keeps its case.
+            Assert.Equal(host.Map.FilesFolder.ToLower(), host.Map.AssemblyPath);
+            Assert.Equal(System.IO.Path.Combine(host.Map.AssemblyPath, "WELROFEN.MapsDXNet.dll"), host.Map.AssemblyName);
+            Assert.Equal("", host.Map.RegisteredDll);
+            Assert.Equal("", host.Map.RegisterFolder);
         }
 
         [Fact]

@@ -50,6 +50,11 @@ namespace WELROFEN.MapsDXNet.Tests
             Assert.True(AllShapesInside(host));
             Assert.Equal(13, host.Map.GetShapeCoords("NAME", "spain").GetLength(1));
             Assert.Equal(0, host.Map.GetShapeCoords("NAME", "Atlantis").GetLength(1));
+
+            host.Map.GoTo(-30, 100, 6);
+            Assert.False(AllShapesInside(host));
+            host.Control.FitWindow();
+            Assert.True(AllShapesInside(host));
         }
 
         private static void WriteUtmSquare(string folder, string name, double easting, double northing, string prj)

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace WELROFEN.MapsDXNet.Tests
@@ -16,6 +17,12 @@ namespace WELROFEN.MapsDXNet.Tests
             Assert.Equal(new object[] { "France", "FR" }, new[] { codes[0, 1], codes[1, 1] });
             Assert.Equal(new[] { 51.5074, -0.1278 }, host.Map.GetCityLocation("gb", "LONDON"));
             Assert.Equal(new double[2], host.Map.GetCityLocation("GB", "Atlantis"));
+
+            object[,] cities = host.Control.GetAllCities("Par");
+            Assert.Equal(new object[] { "FR", "Paris", 48.8567, 2.3508 }, Enumerable.Range(0, 4).Select(i => cities[0, i]));
+            Assert.Equal(1, cities.GetLength(0));
+            Assert.Equal(0, host.Control.GetAllCities("par").GetLength(0));
+            Assert.Equal(6, host.Map.GetCountryCodes().Length);
         }
 
         [Fact]
