@@ -119,13 +119,6 @@ namespace DevExpress.XtraMap
 
         private static double WorldSize(double zoom) => 256 * Math.Pow(2, zoom);
 
-        private static PointF ToWorld(double latitude, double longitude, double zoom)
-        {
-            double size = WorldSize(zoom);
-            double sin = Math.Sin(Math.Max(-85.05112878, Math.Min(85.05112878, latitude)) * Math.PI / 180);
-            return new PointF((float)((longitude + 180) / 360 * size), (float)((0.5 - Math.Log((1 + sin) / (1 - sin)) / (4 * Math.PI)) * size));
-        }
-
         private static (double x, double y) World(CoordPoint point, double zoom)
         {
             double size = WorldSize(zoom);
@@ -193,7 +186,9 @@ namespace DevExpress.XtraMap
                 element == MapHitUiElementType.None ? null : new MapUiHitInfo { HitElement = element });
         }
 
-        private static Graphics CreateMeasureGraphics() => Graphics.FromImage(new Bitmap(1, 1));
+        private static readonly Bitmap MeasureSurface = new Bitmap(1, 1);
+
+        private static Graphics CreateMeasureGraphics() => Graphics.FromImage(MeasureSurface);
 
         private IEnumerable<(MapItem item, VectorItemsLayer layer)> ItemsAt(Point point)
         {
