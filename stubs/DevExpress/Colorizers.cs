@@ -12,8 +12,8 @@ namespace DevExpress.XtraMap
 
     public abstract class MapColorizer
     {
-        /// <summary>The fill of an item among the items of its layer; Color.Empty for none.</summary>
-        internal abstract Color ColorFor(MapItem item, IList<MapItem> items);
+        /// <summary>The fills of the items of a layer, worked out once for all of them; Color.Empty for none.</summary>
+        internal abstract Func<MapItem, Color> Colors(IList<MapItem> items);
         internal virtual IEnumerable<(Color color, string text)> LegendRows(IList<MapItem> items, string format) => Enumerable.Empty<(Color, string)>();
 
         internal static readonly Color[] Palette =
@@ -71,16 +71,19 @@ namespace DevExpress.XtraMap
             return Color.FromArgb((int)(from.R + (to.R - from.R) * t), (int)(from.G + (to.G - from.G) * t), (int)(from.B + (to.B - from.B) * t));
         }
 
-        internal override Color ColorFor(MapItem item, IList<MapItem> items)
+        internal override Func<MapItem, Color> Colors(IList<MapItem> items)
         {
-            double? value = Value(item);
             var stops = Stops(items);
-            if (!value.HasValue || stops.Count < 2)
+            return item =>
+            {
+                double? value = Value(item);
+                if (!value.HasValue || stops.Count < 2)
+                    return Color.Empty;
+                for (int i = 0; i < stops.Count - 1; i++)
+                    if (value >= stops[i] && (value < stops[i + 1] || (i == stops.Count - 2 && value == stops[i + 1])))
+                        return Grade(i, stops.Count - 1);
                 return Color.Empty;
-            for (int i = 0; i < stops.Count - 1; i++)
-                if (value >= stops[i] && (value < stops[i + 1] || (i == stops.Count - 2 && value == stops[i + 1])))
-                    return Grade(i, stops.Count - 1);
-            return Color.Empty;
+            };
         }
 
         internal override IEnumerable<(Color, string)> LegendRows(IList<MapItem> items, string format)
@@ -101,10 +104,14 @@ namespace DevExpress.XtraMap
         /// <summary>The distinct keys in the order they first appear.</summary>
         private List<string> Keys(IList<MapItem> items) => items.Select(Key).Where(k => !string.IsNullOrEmpty(k)).Distinct().ToList();
 
-        internal override Color ColorFor(MapItem item, IList<MapItem> items)
+        internal override Func<MapItem, Color> Colors(IList<MapItem> items)
         {
-            int index = Keys(items).IndexOf(Key(item));
-            return index < 0 ? Color.Empty : Palette[index % Palette.Length];
+            List<string> keys = Keys(items);
+            return item =>
+            {
+                int index = keys.IndexOf(Key(item));
+                return index < 0 ? Color.Empty : Palette[index % Palette.Length];
+            };
         }
 
         internal override IEnumerable<(Color, string)> LegendRows(IList<MapItem> items, string format) =>
@@ -121,8 +128,13 @@ namespace DevExpress.XtraMap
     {
         public List<ColorizerColorItem> ColorItems { get; } = new List<ColorizerColorItem>();
 
-        internal override Color ColorFor(MapItem item, IList<MapItem> items) =>
-            ColorItems.Count == 0 ? Color.Empty : ColorItems[Math.Max(0, items.IndexOf(item)) % ColorItems.Count].Color;
+        internal override Func<MapItem, Color> Colors(IList<MapItem> items)
+        {
+            var index = new Dictionary<MapItem, int>();
+            for (int i = 0; i < items.Count; i++)
+                index[items[i]] = i;
+            return item => ColorItems.Count == 0 ? Color.Empty : ColorItems[index.TryGetValue(item, out int i) ? i % ColorItems.Count : 0].Color;
+        }
     }
 
     public class MeasureRules

@@ -321,10 +321,11 @@ namespace DevExpress.XtraMap
         private void DrawItems(Graphics g, VectorItemsLayer layer)
         {
             IList<MapItem> items = layer.Items;
+            Func<MapItem, Color> colors = layer.Colorizer?.Colors(items) ?? (item => Color.Empty);
             using var outline = new Pen(Color.FromArgb(110, 110, 110));
             foreach (MapItem item in items)
             {
-                Color color = layer.Colorizer?.ColorFor(item, items) ?? Color.Empty;
+                Color color = colors(item);
                 if (item is MapPath path)
                 {
                     using GraphicsPath shape = ScreenPath(path);
@@ -428,9 +429,12 @@ namespace DevExpress.XtraMap
 
         private const int RowHeight = 18, LegendPadding = 6;
 
+        /// <summary>A colour swatch, or a circle as wide as its size.</summary>
+        private static int MarkerWidth((Color color, int size, string text) row) => row.color.IsEmpty ? Math.Max(14, row.size) : 14;
+
         private static Size RowSize(Graphics g, (Color color, int size, string text) row, Font font)
         {
-            int marker = row.color.IsEmpty ? Math.Max(14, row.size) : 14;
+            int marker = MarkerWidth(row);
             Size text = Size.Ceiling(g.MeasureString(row.text, font));
             return new Size(marker + 6 + text.Width, Math.Max(RowHeight, marker + 4));
         }
@@ -472,7 +476,7 @@ namespace DevExpress.XtraMap
             foreach (var row in legend.Rows())
             {
                 Size size = RowSize(g, row, Font);
-                int marker = size.Width - Size.Ceiling(g.MeasureString(row.text, Font)).Width - 6;
+                int marker = MarkerWidth(row);
                 if (row.color.IsEmpty)
                 {
                     g.FillEllipse(Brushes.Goldenrod, x + (marker - row.size) / 2f, y + (size.Height - row.size) / 2f, row.size, row.size);
