@@ -47,10 +47,12 @@ namespace DevExpress.XtraMap
     {
         private IMapDataAdapter data;
         private MapColorizer colorizer;
+        private string shapeTitlesPattern = "";
+        private VisibilityMode shapeTitlesVisibility = VisibilityMode.Auto;
 
         public event DataLoadedEventHandler DataLoaded;
-        public string ShapeTitlesPattern { get; set; } = "";
-        public VisibilityMode ShapeTitlesVisibility { get; set; } = VisibilityMode.Auto;
+        public string ShapeTitlesPattern { get => shapeTitlesPattern; set { shapeTitlesPattern = value; Invalidate(); } }
+        public VisibilityMode ShapeTitlesVisibility { get => shapeTitlesVisibility; set { shapeTitlesVisibility = value; Invalidate(); } }
         public string ToolTipPattern { get; set; } = "";
         public MapColorizer Colorizer { get => colorizer; set { colorizer = value; Invalidate(); } }
 
@@ -216,11 +218,25 @@ namespace DevExpress.XtraMap
         internal override IEnumerable<(Color, int, string)> Rows() => CustomItems.Select(i => (Color.Empty, i.MarkerSize, i.Text));
     }
 
-    public class LegendCollection : Collection<MapLegendBase>
+    /// <summary>A collection whose changes redraw the map that shows it.</summary>
+    public abstract class RepaintingCollection<T> : Collection<T>
     {
+        private readonly Control map;
+        internal RepaintingCollection(Control map) { this.map = map; }
+
+        protected override void InsertItem(int index, T item) { base.InsertItem(index, item); map.Invalidate(); }
+        protected override void SetItem(int index, T item) { base.SetItem(index, item); map.Invalidate(); }
+        protected override void RemoveItem(int index) { base.RemoveItem(index); map.Invalidate(); }
+        protected override void ClearItems() { base.ClearItems(); map.Invalidate(); }
     }
 
-    public class OverlayCollection : Collection<MapOverlay>
+    public class LegendCollection : RepaintingCollection<MapLegendBase>
     {
+        internal LegendCollection(Control map) : base(map) { }
+    }
+
+    public class OverlayCollection : RepaintingCollection<MapOverlay>
+    {
+        internal OverlayCollection(Control map) : base(map) { }
     }
 }

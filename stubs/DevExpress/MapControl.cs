@@ -25,14 +25,21 @@ namespace DevExpress.XtraMap
 {
     public class NavigationPanelOptions
     {
-        public bool Visible { get; set; } = true;
-        public bool ShowCoordinates { get; set; } = true;
-        public bool ShowKilometersScale { get; set; } = true;
-        public bool ShowMilesScale { get; set; } = true;
-        public bool ShowScrollButtons { get; set; } = true;
-        public bool ShowZoomTrackbar { get; set; } = true;
+        private readonly Control map;
+        private bool visible = true, showCoordinates = true, showKilometersScale = true, showMilesScale = true, showScrollButtons = true, showZoomTrackbar = true;
+        internal NavigationPanelOptions(Control map) { this.map = map; }
+
+        public bool Visible { get => visible; set => Set(ref visible, value); }
+        public bool ShowCoordinates { get => showCoordinates; set => Set(ref showCoordinates, value); }
+        public bool ShowKilometersScale { get => showKilometersScale; set => Set(ref showKilometersScale, value); }
+        public bool ShowMilesScale { get => showMilesScale; set => Set(ref showMilesScale, value); }
+        public bool ShowScrollButtons { get => showScrollButtons; set => Set(ref showScrollButtons, value); }
+        public bool ShowZoomTrackbar { get => showZoomTrackbar; set => Set(ref showZoomTrackbar, value); }
         /// <summary>In logical pixels.</summary>
         public int Height { get; set; } = 70;
+
+        /// <summary>The map redraws itself when an option changes.</summary>
+        private void Set(ref bool option, bool value) { option = value; map.Invalidate(); }
     }
 
     public enum MapHitUiElementType { None, Legend, NavigationPanel, MiniMap, Overlay }
@@ -59,19 +66,23 @@ namespace DevExpress.XtraMap
         private readonly ToolTip toolTip = new ToolTip();
         private string toolTipText;
         private Point mouse = new Point(-1, -1);
+        private MiniMap miniMap;
 
         public MapControl()
         {
             Layers = new LayerCollection(this);
+            Legends = new LegendCollection(this);
+            Overlays = new OverlayCollection(this);
+            NavigationPanelOptions = new NavigationPanelOptions(this);
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint, true);
             BackColor = Color.FromArgb(203, 227, 245);
         }
 
         public LayerCollection Layers { get; }
-        public LegendCollection Legends { get; } = new LegendCollection();
-        public OverlayCollection Overlays { get; } = new OverlayCollection();
-        public MiniMap MiniMap { get; set; }
-        public NavigationPanelOptions NavigationPanelOptions { get; } = new NavigationPanelOptions();
+        public LegendCollection Legends { get; }
+        public OverlayCollection Overlays { get; }
+        public MiniMap MiniMap { get => miniMap; set { miniMap = value; Invalidate(); } }
+        public NavigationPanelOptions NavigationPanelOptions { get; }
         public ToolTipController ToolTipController { get; set; }
         public bool ShowToolTips { get; set; }
         public bool EnableAnimation { get; set; } = true;

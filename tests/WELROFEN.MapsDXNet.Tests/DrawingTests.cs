@@ -32,9 +32,20 @@ namespace WELROFEN.MapsDXNet.Tests
             return new Point((int)p.X, (int)p.Y);
         }
 
-        private static int DarkPixels(Bitmap bitmap, Rectangle area) =>
+        /// <summary>What the screen shows of the control, once the waiting messages are handled.</summary>
+        private static Bitmap OnScreen(MapHost host)
+        {
+            MapHost.Pump(300);
+            MapControl map = host.Control.MapsDXControl;
+            var bitmap = new Bitmap(map.Width, map.Height);
+            using (Graphics g = Graphics.FromImage(bitmap))
+                g.CopyFromScreen(map.PointToScreen(Point.Empty), Point.Empty, map.Size);
+            return bitmap;
+        }
+
+        private static int Pixels(Bitmap bitmap, Rectangle area, Func<Color, bool> kind) =>
             Enumerable.Range(area.Left, area.Width).SelectMany(x => Enumerable.Range(area.Top, area.Height).Select(y => bitmap.GetPixel(x, y)))
-                .Count(c => c.R + c.G + c.B < 200);
+                .Count(kind);
 
         private static bool IsLegendAt(MapHost host, Point point) =>
             host.Control.MapsDXControl.CalcHitInfo(point).UiHitInfo?.HitElement == MapHitUiElementType.Legend;
@@ -91,23 +102,26 @@ namespace WELROFEN.MapsDXNet.Tests
         public void TitlesAndTextOverlaysAreDrawn()
         {
             using MapHost host = Fitted();
+            Size size = host.Control.MapsDXControl.ClientSize;
             Point france = At(host, 47.5, 2.5);
-            var titleArea = new Rectangle(france.X - 25, france.Y - 10, 50, 20);
-            var overlayArea = new Rectangle(10, 10, 150, 40);
-            int titleBefore, overlayBefore;
-            using (Bitmap picture = Picture(host))
+            Func<Color, bool> dark = c => c.R + c.G + c.B < 200;
+            Func<Color, bool> white = c => c.ToArgb() == Color.White.ToArgb();
+            // The placeholder tiles' colour, which the mini map shows.
+            Func<Color, bool> tile = c => c.ToArgb() == Color.FromArgb(242, 239, 233).ToArgb();
+            Bitmap shown = OnScreen(host);
+            // How many more pixels of that kind the screen shows in the area after the call, with no refresh asked.
+            int Change(Action call, Rectangle area, Func<Color, bool> kind)
             {
-                titleBefore = DarkPixels(picture, titleArea);
-                overlayBefore = DarkPixels(picture, overlayArea);
+                int before = Pixels(shown, area, kind);
+                call();
+                shown = OnScreen(host);
+                return Pixels(shown, area, kind) - before;
             }
-            host.Map.ShowAttribute("NAME", true);
-            host.Map.AddTextOverlay("Hello", new[] { 2, 2, 2, 2 }, new[] { 10, 10, 10, 10 }, "TopLeft");
-            MapHost.Pump(200);
-            using (Bitmap picture = Picture(host))
-            {
-                Assert.True(DarkPixels(picture, titleArea) > titleBefore + 20);
-                Assert.True(DarkPixels(picture, overlayArea) > overlayBefore + 20);
-            }
+            Assert.True(Change(() => host.Map.ShowAttribute("NAME", true), new Rectangle(france.X - 25, france.Y - 10, 50, 20), dark) > 20);
+            Assert.True(Change(() => host.Map.AddTextOverlay("Hello", new[] { 2, 2, 2, 2 }, new[] { 10, 10, 10, 10 }, "TopLeft"), new Rectangle(10, 10, 150, 40), dark) > 20);
+            Assert.True(Change(() => host.Map.AddMiniMap(), new Rectangle(size.Width - 170, 10, 160, 120), tile) > 1000);
+            // The panel's scroll buttons go with it.
+            Assert.True(Change(() => host.Map.ShowNavPanel = false, new Rectangle(10, size.Height - 60, 50, 50), white) < -100);
         }
 
         [Fact]
