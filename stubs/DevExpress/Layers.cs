@@ -30,16 +30,16 @@ namespace DevExpress.XtraMap
         internal void Invalidate() => Map?.Invalidate();
     }
 
-    public class LayerCollection : Collection<LayerBase>
+    public class LayerCollection : RepaintingCollection<LayerBase>
     {
         private readonly MapControl map;
-        internal LayerCollection(MapControl map) { this.map = map; }
+        internal LayerCollection(MapControl map) : base(map) { this.map = map; }
 
         public LayerBase this[string name] => this.FirstOrDefault(l => l.Name == name);
 
-        protected override void InsertItem(int index, LayerBase item) { base.InsertItem(index, item); item.Attach(map); map.Invalidate(); }
-        protected override void RemoveItem(int index) { this[index].Detach(); base.RemoveItem(index); map.Invalidate(); }
-        protected override void ClearItems() { foreach (var layer in this) layer.Detach(); base.ClearItems(); map.Invalidate(); }
+        protected override void InsertItem(int index, LayerBase item) { item.Attach(map); base.InsertItem(index, item); }
+        protected override void RemoveItem(int index) { this[index].Detach(); base.RemoveItem(index); }
+        protected override void ClearItems() { foreach (var layer in this) layer.Detach(); base.ClearItems(); }
     }
 
     /// <summary>A layer of items; its Data is loaded once the layer is in a map.</summary>

@@ -387,17 +387,16 @@ namespace DevExpress.XtraMap
             return new Rectangle(new Point(x, y), size);
         }
 
-        private Rectangle FreeArea(int margin) =>
-            Rectangle.FromLTRB(margin, margin, ClientSize.Width - margin, ClientSize.Height - NavPanelHeight - margin);
+        /// <summary>The client area above the navigation panel, less the margin.</summary>
+        private Rectangle FreeArea(Padding margin) =>
+            Rectangle.FromLTRB(margin.Left, margin.Top, ClientSize.Width - margin.Right, ClientSize.Height - NavPanelHeight - margin.Bottom);
 
         private void DrawOverlay(Graphics g, MapOverlay overlay)
         {
             var sizes = overlay.Items.Select(i => Size.Ceiling(g.MeasureString(i.Text, i.TextStyle.Font)) + i.Padding.Size).ToList();
             if (sizes.Count == 0)
                 return;
-            var area = Rectangle.FromLTRB(overlay.Margin.Left, overlay.Margin.Top,
-                ClientSize.Width - overlay.Margin.Right, ClientSize.Height - NavPanelHeight - overlay.Margin.Bottom);
-            Rectangle box = Align(area, new Size(sizes.Max(s => s.Width), sizes.Sum(s => s.Height)), overlay.Alignment);
+            Rectangle box = Align(FreeArea(overlay.Margin), new Size(sizes.Max(s => s.Width), sizes.Sum(s => s.Height)), overlay.Alignment);
             using (var fill = new SolidBrush(Color.FromArgb(200, Color.White)))
                 g.FillRectangle(fill, box);
             int y = box.Top;
@@ -419,7 +418,7 @@ namespace DevExpress.XtraMap
                 MiniMapAlignment.BottomRight => ContentAlignment.BottomRight,
                 _ => ContentAlignment.TopRight
             };
-            Rectangle box = Align(FreeArea(10), miniMap.Size, alignment);
+            Rectangle box = Align(FreeArea(new Padding(10)), miniMap.Size, alignment);
             double zoom = Math.Max(0, zoomLevel + ((miniMap.Behavior as DynamicMiniMapBehavior)?.ZoomOffset ?? 0));
             var state = g.Save();
             g.SetClip(box);
@@ -466,7 +465,7 @@ namespace DevExpress.XtraMap
                 lines.AddRange(rows);
                 var size = new Size(lines.Max(l => l.Width) + 2 * LegendPadding, lines.Sum(l => l.Height) + 2 * LegendPadding);
                 var alignment = (ContentAlignment)Enum.Parse(typeof(ContentAlignment), legend.Alignment.ToString());
-                layout.Add((legend, Align(FreeArea(10), size, alignment)));
+                layout.Add((legend, Align(FreeArea(new Padding(10)), size, alignment)));
             }
             return layout;
         }
