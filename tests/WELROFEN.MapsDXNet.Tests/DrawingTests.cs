@@ -8,15 +8,6 @@ namespace WELROFEN.MapsDXNet.Tests
 {
     public class DrawingTests
     {
-        private static MapHost Fitted(string map = "countries")
-        {
-            var host = new MapHost();
-            host.Map.LoadShapeFile(map == "countries" ? map : host.CopyMap(map), true, false);
-            Assert.True(MapHost.PumpUntil(() => host.Map.ZoomLevel != 2.11));
-            MapHost.Pump(200);
-            return host;
-        }
-
         /// <summary>The control as drawn.</summary>
         private static Bitmap Picture(MapHost host)
         {
@@ -24,12 +15,6 @@ namespace WELROFEN.MapsDXNet.Tests
             var bitmap = new Bitmap(map.Width, map.Height);
             map.DrawToBitmap(bitmap, new Rectangle(Point.Empty, map.Size));
             return bitmap;
-        }
-
-        private static Point At(MapHost host, double latitude, double longitude)
-        {
-            MapPoint p = host.Control.MapsDXControl.CoordPointToScreenPoint(new GeoPoint(latitude, longitude));
-            return new Point((int)p.X, (int)p.Y);
         }
 
         /// <summary>What the screen shows of the control, once the waiting messages are handled.</summary>
@@ -53,9 +38,9 @@ namespace WELROFEN.MapsDXNet.Tests
         [Fact]
         public void ShapesAreColouredByRangeAndByKeyWithALegend()
         {
-            using MapHost host = Fitted();
+            using MapHost host = MapHost.Fitted();
             // Spain, France, Germany, Italy; the fit moves them when a legend comes.
-            Func<Point[]> places = () => new[] { At(host, 40, -4), At(host, 47, 3), At(host, 51, 10), At(host, 42.5, 13) };
+            Func<Point[]> places = () => new[] { host.At(40, -4), host.At(47, 3), host.At(51, 10), host.At(42.5, 13) };
             Color plain = Picture(host).GetPixel(places()[0].X, places()[0].Y);
 
             host.Map.Colorize("POP_EST", "bottomright", new[] { 0, 60e6, 70e6, 400e6 }, "Population", "estimates", "N0");
@@ -82,7 +67,7 @@ namespace WELROFEN.MapsDXNet.Tests
         [Fact]
         public void BubblesShowTheValuesOfAnAddedField()
         {
-            using MapHost host = Fitted("bubbles");
+            using MapHost host = MapHost.Fitted("bubbles");
             var fields = new object[,] { { "Column1" }, { "Numeric" }, { 10 }, { 0 } };
             var data = new object[,] { { 5, 0, 7, 0, 3, 9 } };
             Assert.Equal(6, host.Map.DbAddFields(fields, data));
@@ -101,9 +86,9 @@ namespace WELROFEN.MapsDXNet.Tests
         [Fact]
         public void TitlesAndTextOverlaysAreDrawn()
         {
-            using MapHost host = Fitted();
+            using MapHost host = MapHost.Fitted();
             Size size = host.Control.MapsDXControl.ClientSize;
-            Point france = At(host, 47.5, 2.5);
+            Point france = host.At(47.5, 2.5);
             Func<Color, bool> dark = c => c.R + c.G + c.B < 200;
             Func<Color, bool> white = c => c.ToArgb() == Color.White.ToArgb();
             // The placeholder tiles' colour, which the mini map shows.

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraMap;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,6 +25,23 @@ namespace WELROFEN.MapsDXNet.Tests
             if (embed)
                 Map.EmbedIn((int)Form.Handle, 0, 0, 560, 880);
             Pump(200);
+        }
+
+        /// <summary>A host with the delivered map, or a copy of it under that name, loaded and fitted.</summary>
+        public static MapHost Fitted(string map = "countries")
+        {
+            var host = new MapHost();
+            host.Map.LoadShapeFile(map == "countries" ? map : host.CopyMap(map), true, false);
+            Assert.True(PumpUntil(() => host.Map.ZoomLevel != 2.11));
+            Pump(200);
+            return host;
+        }
+
+        /// <summary>Where the control shows that place, in its client area's pixels.</summary>
+        public System.Drawing.Point At(double latitude, double longitude)
+        {
+            MapPoint p = Control.MapsDXControl.CoordPointToScreenPoint(new GeoPoint(latitude, longitude));
+            return new System.Drawing.Point((int)Math.Round(p.X), (int)Math.Round(p.Y));
         }
 
         /// <summary>Runs the message loop for a while.</summary>

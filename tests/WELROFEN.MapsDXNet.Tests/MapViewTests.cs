@@ -17,33 +17,17 @@ namespace WELROFEN.MapsDXNet.Tests
     {
         private static readonly string[] Countries = { "France", "Germany", "United Kingdom", "Italy", "Spain", "United States" };
 
-        /// <summary>A host with the delivered map loaded and fitted.</summary>
-        private static MapHost Fitted()
-        {
-            var host = new MapHost();
-            host.Map.LoadShapeFile("countries", true, false);
-            Assert.True(MapHost.PumpUntil(() => host.Map.ZoomLevel != 2.11));
-            MapHost.Pump(200);
-            return host;
-        }
-
-        private static Point Screen(MapHost host, double latitude, double longitude)
-        {
-            MapPoint p = host.Control.MapsDXControl.CoordPointToScreenPoint(new GeoPoint(latitude, longitude));
-            return new Point((int)Math.Round(p.X), (int)Math.Round(p.Y));
-        }
-
         private static bool AllShapesInside(MapHost host) => Countries.All(name =>
         {
             double[,] points = host.Map.GetShapeCoords("NAME", name);
             return points.GetLength(1) > 0 && Enumerable.Range(0, points.GetLength(1))
-                .All(i => host.Control.MapsDXControl.ClientRectangle.Contains(Screen(host, points[1, i], points[0, i])));
+                .All(i => host.Control.MapsDXControl.ClientRectangle.Contains(host.At(points[1, i], points[0, i])));
         });
 
         [Fact]
         public void LoadedShapesAreFittedToTheControl()
         {
-            using MapHost host = Fitted();
+            using MapHost host = MapHost.Fitted();
             Assert.Equal(new[] { "countries" }, host.Map.AvailableMaps);
             Assert.Equal(new object[] { "countries", true, false }, (object[])host.Map.ShapeFileDef);
             Assert.True(host.Map.ZoomLevel > 2.11);
@@ -114,7 +98,7 @@ namespace WELROFEN.MapsDXNet.Tests
         [Fact]
         public void PushPinsAreAddedAndRemoved()
         {
-            using MapHost host = Fitted();
+            using MapHost host = MapHost.Fitted();
             Func<MapItem[]> pins = () => host.Control.MapsDXControl.Layers.OfType<VectorItemsLayer>()
                 .SelectMany(l => l.Data?.Items ?? new MapItemCollection()).OfType<MapPushpin>().ToArray();
             host.Map.AddPushPins(new object[,] { { 48.85, 51.5 }, { 2.35, -0.12 }, { "Paris", null } });
@@ -134,13 +118,13 @@ namespace WELROFEN.MapsDXNet.Tests
         [Fact]
         public void MouseUpTellsTheShapeUnderTheMouse()
         {
-            using MapHost host = Fitted();
+            using MapHost host = MapHost.Fitted();
             object[,] attributes = null;
             double[,] points = null;
             host.Control.MouseUp += (x, y, latitude, longitude, a, p) => { attributes = a; points = p; };
 
             double[,] france = host.Map.GetShapeCoords("NAME", "France");
-            Point inside = host.Control.MapsDXControl.PointToScreen(Screen(host, 47.5, 2.5));
+            Point inside = host.Control.MapsDXControl.PointToScreen(host.At(47.5, 2.5));
             MapHost.ClickAt(inside);
             Assert.True(MapHost.PumpUntil(() => attributes != null));
             // [columns, rows] for APL: attribute name and value; longitude and latitude.
@@ -149,7 +133,7 @@ namespace WELROFEN.MapsDXNet.Tests
             Assert.Equal(france[0, 3], points[0, 3]);
 
             attributes = null;
-            Point sea = host.Control.MapsDXControl.PointToScreen(Screen(host, 35, -40));
+            Point sea = host.Control.MapsDXControl.PointToScreen(host.At(35, -40));
             MapHost.ClickAt(sea);
             Assert.True(MapHost.PumpUntil(() => attributes != null));
             Assert.Equal(0, attributes.GetLength(1));
@@ -159,7 +143,7 @@ namespace WELROFEN.MapsDXNet.Tests
         [Fact]
         public void ZoomToFitRefitsAfterMoveAndOtherwiseTheZoomFollowsTheSize()
         {
-            using (MapHost host = Fitted())
+            using (MapHost host = MapHost.Fitted())
             {
                 host.Map.ZoomToFit = true;
                 double zoom = host.Map.ZoomLevel;
@@ -168,7 +152,7 @@ namespace WELROFEN.MapsDXNet.Tests
                 MapHost.Pump(300);
                 Assert.True(AllShapesInside(host));
             }
-            using (MapHost host = Fitted())
+            using (MapHost host = MapHost.Fitted())
             {
                 host.Map.GoEast(1);
                 double zoom = host.Map.ZoomLevel;
