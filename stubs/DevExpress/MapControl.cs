@@ -275,14 +275,14 @@ namespace DevExpress.XtraMap
 
         // ------------------------------ painting ------------------------------
 
-        private static float ScreenDpi()
+        /// <summary>Read once: Mono's Windows Forms has no Control.DeviceDpi, and the panel's height is asked for on every paint and pointer move.</summary>
+        private static readonly Lazy<float> ScreenDpi = new Lazy<float>(() =>
         {
-            // Mono's Windows Forms has no Control.DeviceDpi.
             using (Graphics screen = Graphics.FromHwnd(IntPtr.Zero))
                 return screen.DpiX;
-        }
+        });
 
-        private int NavPanelHeight => NavigationPanelOptions.Visible ? (int)Math.Ceiling(NavigationPanelOptions.Height * ScreenDpi() / 96.0) : 0;
+        private int NavPanelHeight => NavigationPanelOptions.Visible ? (int)Math.Ceiling(NavigationPanelOptions.Height * ScreenDpi.Value / 96.0) : 0;
 
         protected override void OnPaint(PaintEventArgs e)
         {
