@@ -22,10 +22,10 @@ namespace WELROFEN.MapsDXNet
             {
                 City.Country = values[0];
                 City.Town = values[1];
-                // The number is parsed with the current culture. A missing or bad field blanks the
+                // The file's numbers use a dot whatever the culture. A missing or bad field blanks the
                 // whole city to "" and 0, 0.
-                City.Latitude = Double.Parse(values[2]);
-                City.Longitude = Double.Parse(values[3]);
+                City.Latitude = Double.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture);
+                City.Longitude = Double.Parse(values[3], System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {

@@ -354,9 +354,9 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
             ApproximateValues = true
         };
         int minMagInt = Convert.ToInt32(minMagnitude);
-        // Both bounds pass through Convert.ToInt32, which rounds, and the division is integer. For
-        // example, minMagnitude 0 and maxMagnitude 13 give div 2 and stops 0, 2, 4, 6, 8, 10.
-        double div = (Convert.ToInt32(maxMagnitude) - minMagInt) / 6;
+        // Both bounds pass through Convert.ToInt32, which rounds, and the span is split in six. For
+        // example, minMagnitude 2 and maxMagnitude 8 give div 1 and stops 2, 3, 4, 5, 6, 7.
+        double div = (Convert.ToInt32(maxMagnitude) - minMagInt) / 6.0;
         meas.RangeStops.Add(minMagInt + 0 * div);
         meas.RangeStops.Add(minMagInt + 1 * div);
         meas.RangeStops.Add(minMagInt + 2 * div);
@@ -385,6 +385,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
     {
         LicenseGuard.Ensure();
 
+        bool dataFileDeleted = false;
         try
         {
             fieldsMat = fieldsMat.Transpose(CalledFromAPL);
@@ -428,11 +429,12 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                 // Deleted so DBFWriter starts a new file instead of writing over the old header
                 // and records.
                 File.Delete(filePath);
+                dataFileDeleted = true;
             }
 
+            int recordWritten = 0;
             using (DBFWriter writer = new DBFWriter(filePath))
             {
-                int recordWritten = 0;
                 writer.Fields = resultFields;
                 writer.CharEncoding = Encoding.GetEncoding(1252);
 
@@ -446,13 +448,17 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                     writer.WriteRecord(data2Write);
                     recordWritten++;
                 }
-                // Reloaded so the map layer picks up the new attribute columns.
-                LoadShapeFile(shapeFile);
-                return recordWritten;
             }
+            // Reloaded, once the writer has closed the file, so the map layer picks up the new
+            // attribute columns.
+            LoadShapeFile(shapeFile);
+            return recordWritten;
         }
         catch (Exception ex)
         {
+            // Once the file was deleted, a failure puts the backup back, leaving it as it was.
+            if (dataFileDeleted)
+                File.Copy(Path.Combine(Path.GetDirectoryName(DataFileName), Path.GetFileNameWithoutExtension(DataFileName) + " (1).dbf"), DataFileName, true);
             // Errors are shown rather than thrown. A return of 0 means either failure or an empty
             // table.
             MessageBox.Show(ex.Message);
@@ -704,7 +710,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
         // must re-order lines of data based on the list of identifier values of all records
 
         // preallocate all matching records
-        object[,] data2write = new object[data.GetLength(0), data.GetLength(1)];
+        object[,] data2write = new object[DbNbRecords(), data.GetLength(1)];
 
         // get the list of identifier values of all records from the actual database
         object identifierValues = DbReadField(identifierField, 0);
@@ -713,12 +719,12 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
         if (identifierValues is object[])
         {
             object[] identifierList = (object[])identifierValues;
-            int correspondingRecordLine = -1;
             // Input rows are matched to the file's records by identifier value. Row i of
             // data2write takes the input row whose identifier equals record i's, so the input
-            // order does not matter.
+            // order does not matter. A record with no such row is written empty.
             for (int i = 0; i < identifierList.Length; i++)
             {
+                int correspondingRecordLine = -1;
                 if (identifierList[i] is string)
                 {
                     string val = ((object)identifierList[i] as string);
@@ -759,12 +765,14 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                     MessageBox.Show("Cannot copy data: the identifier field is not String, Int or Double!");
                     return 0;
                 }
+                if (correspondingRecordLine >= 0)
                 for (int j = 0; j < data.GetLength(1); j++)
                 {
                     data2write[i, j] = data[correspondingRecordLine, j];
                 }
             }
         }
+        bool dataFileDeleted = false;
         try
         {
                 // Checked before the file is touched, because LoadShapeFile is called on shapeFile
@@ -784,6 +792,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                     copyPath = Path.Combine(Path.GetDirectoryName(filePath), copyPath);
                     File.Copy(filePath, copyPath, true);
                     File.Delete(filePath);
+                    dataFileDeleted = true;
                 }
 
                 int recordWritten = 0;
@@ -806,17 +815,19 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                 LoadShapeFile(shapeFile);
                 return recordWritten;
             }
-        catch(Exception)
+        catch(Exception ex)
         {
+                // Once the file was deleted, a failure puts the backup back, leaving it as it was.
                 string filePath = this.DataFileName;
-                if (!File.Exists(filePath))
+                if (dataFileDeleted)
                 {
-                    string filePathXS = filePath.Replace("usa.dbf", "usastates.dbf");
+                    string filePathXS = Path.Combine(Path.GetDirectoryName(filePath), Path.GetFileNameWithoutExtension(filePath) + " (1).dbf");
                     if (File.Exists(filePathXS))
                     {
                         File.Copy(filePathXS, filePath, true);
                     }
                 }
+                MessageBox.Show(ex.MessageEx());
             }
         return 0;
     }

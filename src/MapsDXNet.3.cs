@@ -90,7 +90,8 @@ namespace WELROFEN.MapsDXNet
 		private void MapControl1_MouseUp(object sender, MouseEventArgs e)
 		{
 			var p = (GeoPoint)mapControl1.ScreenPointToCoordPoint(mapControl1.PointToClient(Control.MousePosition));
-			var mapItems = mapControl1.CalcHitInfo(e.Location).HitObjects.OfType<MapItem>();
+			// Only the shapes count: a push pin or any other item over them is passed by.
+			var mapItems = mapControl1.CalcHitInfo(e.Location).HitObjects.OfType<MapItem>().Where(i => MapLayer.GetItemSourceObject(i) is MapPath);
 			// When nothing is hit, the caller gets empty N×2 arrays rather than null.
 			var geopoints = new double[0, 2];
 			object[,] attributes = new object[0, 2];  // Name, Value
@@ -371,7 +372,7 @@ namespace WELROFEN.MapsDXNet
 				if (shape is MapShape)
 				{
 					var mapShape = (MapShape)shape;
-					if (mapShape.Attributes[attribute].Value.ToString().Trim().ToLower()
+					if (mapShape.Attributes[attribute]?.Value?.ToString().Trim().ToLower()
 						== value.ToString().Trim().ToLower() &&
 						mapShape is ISupportCoordPoints)
 					{

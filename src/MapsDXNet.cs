@@ -532,12 +532,13 @@ namespace WELROFEN.MapsDXNet
 		LicenseGuard.Ensure();
       bubbleAttribute = attribute;
 
-			// "Column3" selects column mode with column 3, and a bare "3" does too. Any other text
-			// selects attribute-name mode with column -1.
+			// "Column3" selects column mode with column 3, and a bare "3" does too, for the field
+			// Column3. Any other text selects attribute-name mode with column -1.
 			if (int.TryParse(bubbleAttribute.Replace("Column", ""), out int columnNo))
 			{
 				bubbleByColumns = true;
 				bubbleAttributeColumnNo = columnNo;
+				if (!bubbleAttribute.StartsWith("Column")) bubbleAttribute = "Column" + columnNo;
 			}
 			else
 			{
@@ -687,9 +688,9 @@ namespace WELROFEN.MapsDXNet
 
 				bubbleLayer.Colorizer = CreateBubbleColorizer();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                Thread.Sleep(20);
+                MessageBox.Show(ex.MessageEx());
             }
 
 		}

@@ -101,12 +101,12 @@ namespace WELROFEN.MapsDXNet{
                 // full name of the WELROFEN.MapsDXNet DLL, seen as registered on this PC
                 // no licence key needed
                 string clsid = typeof(MapsDXNet).GUID.ToString("B").ToUpperInvariant();
-                // Registry.ClassesRoot shows the registry view of the running process, so a 32-bit
-                // host and a 64-bit host can get different answers. The key name is the class GUID
+                // The 32-bit view is read, the registration APL+Win and APL64 use, whether the host
+                // process is 32-bit or 64-bit. The key name is the class GUID
                 // in braces and upper case (the "B" format). OpenSubKey returns null when the
                 // class is not registered, which is why the next line uses ?. instead of failing.
                 // The using declaration releases the key at the end of the getter.
-                using var k = Registry.ClassesRoot.OpenSubKey(@"CLSID\" + clsid + @"\InprocServer32");
+                using var k = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32).OpenSubKey(@"CLSID\" + clsid + @"\InprocServer32");
                 // The empty name reads the key's default value, which holds the server path. The
                 // "as" cast gives null when that value is missing or is not a string.
                 string path = k?.GetValue("") as string;

@@ -57,6 +57,11 @@ namespace WELROFEN.MapsDXNet.Tests
             // The map shows the new data once reloaded.
             Assert.True(MapHost.PumpUntil(() => ((VectorItemsLayer)host.Control.MapsDXControl.Layers[0]).Data.Items
                 .Any(item => item.Attributes["SALES"] != null)));
+
+            // A value that the field can't take: 0, a message box, and the file as it was.
+            var more = new object[,] { { "MORE" }, { "Numeric" }, { 10 }, { 0 } };
+            Assert.True(MapHost.ShowsMessage(() => Assert.Equal(0, host.Map.DbAddFields(more, new object[,] { { "many", 1, 2, 3, 4, 5 } }))));
+            Assert.Equal(new[] { "NAME", "ISO2", "POP_EST", "CODE", "SALES" }, host.Map.DbFieldNames());
         }
 
         [Fact]
@@ -78,6 +83,16 @@ namespace WELROFEN.MapsDXNet.Tests
             MapHost.Answering(() => { host.Map.RestoreDataFile(); return 0; });
             Assert.Equal("France", ((object[])host.Map.DbReadField("NAME", 0))[0]);
             Assert.Equal(67750000m, ((object[])host.Map.DbReadField("POP_EST", 0))[0]);
+
+            // A value that the field can't take: 0, a message box, and the file as it was.
+            var bad = new object[,] { { "FR" }, { "France" }, { "many" } };
+            Assert.True(MapHost.ShowsMessage(() => Assert.Equal(0, host.Map.DbWrite("ISO2", fields, bad))));
+            Assert.Equal(67750000m, host.Map.DbRead(1, false)[2, 0]);
+
+            // Fewer rows than records: a record with no row is written empty, a row with no record left out.
+            var part = new object[,] { { "US", "XX", "DE" }, { "USA", "Nowhere", "Germany" }, { 6, 7, 2 } };
+            Assert.Equal(6, host.Map.DbWrite("ISO2", fields, part));
+            Assert.Equal(new object[] { "", "DE", "", "", "", "US" }, (object[])host.Map.DbReadField("ISO2", 0));
         }
     }
 }

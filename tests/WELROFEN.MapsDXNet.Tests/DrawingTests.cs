@@ -81,6 +81,12 @@ namespace WELROFEN.MapsDXNet.Tests
             Assert.Equal(new[] { 6.0, 6 + 54 * 2 / 6.0, 6 + 54 * 4 / 6.0, 60 }, sizes);
             Assert.Equal("Sales", ((SizeLegend)map.Legends.Single()).Header);
             Assert.Equal("United States", bubbles().OrderBy(b => b.Value).Last().Attributes["NAME"].Value);
+
+            // A bare column number names the same field.
+            host.Map.AddBubbleLayer("1", 0, 0, new[] { "NAME", "Sales" });
+            Assert.True(MapHost.PumpUntil(() => ((VectorItemsLayer)map.Layers.Last()).Data.Items.OfType<MapBubble>().Count() == 4));
+            // A tooltip field that the data lacks: a message box.
+            Assert.True(MapHost.ShowsMessage(() => host.Map.AddBubbleLayer("POP_EST", 0, 0, new[] { "NAME", "NOSUCH" })));
         }
 
         [Fact]

@@ -100,6 +100,16 @@ namespace WELROFEN.MapsDXNet.Tests
             finally { Volatile.Write(ref done, true); user.Join(); }
         }
 
+        /// <summary>Whether the call shows a message box, which a user then closes.</summary>
+        public static bool ShowsMessage(Action call)
+        {
+            bool shown = false;
+            using var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) => shown |= Application.OpenForms.Cast<Form>().Any(form => form.Modal);
+            timer.Start();
+            return Answering(() => { call(); return shown; });
+        }
+
         /// <summary>A click of the mouse's left button at that point of the screen, as a user makes it.</summary>
         public static void ClickAt(System.Drawing.Point screen) => Xdotool("mousemove", screen.X.ToString(), screen.Y.ToString(), "click", "1");
 

@@ -34,6 +34,7 @@ namespace WELROFEN.MapsDXNet.Tests
             Assert.True(AllShapesInside(host));
             Assert.Equal(13, host.Map.GetShapeCoords("NAME", "spain").GetLength(1));
             Assert.Equal(0, host.Map.GetShapeCoords("NAME", "Atlantis").GetLength(1));
+            Assert.Equal(0, host.Map.GetShapeCoords("NOSUCH", "Spain").GetLength(1));
 
             host.Map.GoTo(-30, 100, 6);
             Assert.False(AllShapesInside(host));
@@ -138,6 +139,14 @@ namespace WELROFEN.MapsDXNet.Tests
             Assert.True(MapHost.PumpUntil(() => attributes != null));
             Assert.Equal(0, attributes.GetLength(1));
             Assert.Equal(0, points.GetLength(1));
+
+            // Over a push pin: the shape under it.
+            attributes = null;
+            host.Map.AddPushPin(47.5, 2.5, "pin");
+            MapHost.Pump(100);
+            MapHost.ClickAt(inside);
+            Assert.True(MapHost.PumpUntil(() => attributes != null));
+            Assert.Equal("France", attributes[1, 0]);
         }
 
         [Fact]

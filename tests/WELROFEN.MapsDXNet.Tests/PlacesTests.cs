@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -28,12 +29,19 @@ namespace WELROFEN.MapsDXNet.Tests
         [Fact]
         public void GoToCityMovesTheMap()
         {
-            using var host = new MapHost();
-            host.Map.GoToCity("FR", "Paris", 8);
-            Assert.Equal(new[] { 48.8567, 2.3508 }, host.Map.CenterPoint);
-            Assert.Equal(8, host.Map.ZoomLevel);
-            host.Map.GoToCity("FR", "Atlantis", 3);
-            Assert.Equal(8, host.Map.ZoomLevel);
+            // Under a culture whose decimal separator is a comma, as cities.csv is read.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var host = new MapHost();
+                host.Map.GoToCity("FR", "Paris", 8);
+                Assert.Equal(new[] { 48.8567, 2.3508 }, host.Map.CenterPoint);
+                Assert.Equal(8, host.Map.ZoomLevel);
+                host.Map.GoToCity("FR", "Atlantis", 3);
+                Assert.Equal(8, host.Map.ZoomLevel);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
     }
 }
