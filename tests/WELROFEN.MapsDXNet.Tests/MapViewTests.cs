@@ -133,13 +133,6 @@ namespace WELROFEN.MapsDXNet.Tests
             Assert.Equal(france.GetLength(1), points.GetLength(1));
             Assert.Equal(france[0, 3], points[0, 3]);
 
-            attributes = null;
-            Point sea = host.Control.MapsDXControl.PointToScreen(host.At(35, -40));
-            MapHost.ClickAt(sea);
-            Assert.True(MapHost.PumpUntil(() => attributes != null));
-            Assert.Equal(0, attributes.GetLength(1));
-            Assert.Equal(0, points.GetLength(1));
-
             // Over a push pin: the shape under it.
             attributes = null;
             host.Map.AddPushPin(47.5, 2.5, "pin");
@@ -147,6 +140,13 @@ namespace WELROFEN.MapsDXNet.Tests
             MapHost.ClickAt(inside);
             Assert.True(MapHost.PumpUntil(() => attributes != null));
             Assert.Equal("France", attributes[1, 0]);
+
+            attributes = null;
+            Point sea = host.Control.MapsDXControl.PointToScreen(host.At(35, -40));
+            MapHost.ClickAt(sea);
+            Assert.True(MapHost.PumpUntil(() => attributes != null));
+            Assert.Equal(0, attributes.GetLength(1));
+            Assert.Equal(0, points.GetLength(1));
         }
 
         [Fact]
