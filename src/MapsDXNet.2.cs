@@ -385,7 +385,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
     {
         LicenseGuard.Ensure();
 
-        bool dataFileDeleted = false;
+        string backupPath = null;
         try
         {
             fieldsMat = fieldsMat.Transpose(CalledFromAPL);
@@ -429,7 +429,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                 // Deleted so DBFWriter starts a new file instead of writing over the old header
                 // and records.
                 File.Delete(filePath);
-                dataFileDeleted = true;
+                backupPath = copyPath;
             }
 
             int recordWritten = 0;
@@ -457,8 +457,8 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
         catch (Exception ex)
         {
             // Once the file was deleted, a failure puts the backup back, leaving it as it was.
-            if (dataFileDeleted)
-                File.Copy(Path.Combine(Path.GetDirectoryName(DataFileName), Path.GetFileNameWithoutExtension(DataFileName) + " (1).dbf"), DataFileName, true);
+            if (backupPath != null)
+                File.Copy(backupPath, DataFileName, true);
             // Errors are shown rather than thrown. A return of 0 means either failure or an empty
             // table.
             MessageBox.Show(ex.Message);
@@ -772,7 +772,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                 }
             }
         }
-        bool dataFileDeleted = false;
+        string backupPath = null;
         try
         {
                 // Checked before the file is touched, because LoadShapeFile is called on shapeFile
@@ -792,7 +792,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                     copyPath = Path.Combine(Path.GetDirectoryName(filePath), copyPath);
                     File.Copy(filePath, copyPath, true);
                     File.Delete(filePath);
-                    dataFileDeleted = true;
+                    backupPath = copyPath;
                 }
 
                 int recordWritten = 0;
@@ -819,13 +819,9 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
         {
                 // Once the file was deleted, a failure puts the backup back, leaving it as it was.
                 string filePath = this.DataFileName;
-                if (dataFileDeleted)
+                if (backupPath != null && File.Exists(backupPath))
                 {
-                    string filePathXS = Path.Combine(Path.GetDirectoryName(filePath), Path.GetFileNameWithoutExtension(filePath) + " (1).dbf");
-                    if (File.Exists(filePathXS))
-                    {
-                        File.Copy(filePathXS, filePath, true);
-                    }
+                    File.Copy(backupPath, filePath, true);
                 }
                 MessageBox.Show(ex.MessageEx());
             }
