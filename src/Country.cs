@@ -1,5 +1,3 @@
-using System;
-
 namespace WELROFEN.MapsDXNet
 {
     [System.Runtime.InteropServices.ComVisible(false)]

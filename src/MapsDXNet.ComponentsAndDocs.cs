@@ -1,16 +1,7 @@
-using Microsoft.Win32;
 using System;
-using System.ComponentModel;
-using System.Drawing.Printing;
-using System.Linq;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography;
 using System.Windows.Forms;
-using WELROFEN.Licensing;
-using DevExpress.Utils;
-using DevExpress.Utils.Menu;
 using DevExpress.XtraMap;
-using DevExpress.XtraMap.Drawing;
 
 namespace WELROFEN.MapsDXNet
 {

@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-
-using DevExpress.XtraEditors;
 using DevExpress.XtraMap;
 
 namespace WELROFEN.MapsDXNet;

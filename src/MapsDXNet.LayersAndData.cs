@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DevExpress.Drawing;
 using DevExpress.Map;
 using DevExpress.Utils;
 using DevExpress.XtraMap;

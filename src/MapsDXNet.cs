@@ -2,30 +2,19 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.ComponentModel.Design;
 using System.Reflection;
-using System.Resources;
 using System.Collections.Generic;
-using System.Data;
 using System.ComponentModel;
 using System.Drawing;
-using System.Drawing.Drawing2D;
-using System.Drawing.Imaging;
-using System.Xml.Serialization;
 using System.Windows.Forms;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 
 using System.Linq;
 using System.Threading;
 
 using WELROFEN.Licensing;
-
-using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraMap;
 using DevExpress.Map;
-using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 
 namespace WELROFEN.MapsDXNet

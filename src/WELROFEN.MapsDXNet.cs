@@ -1,17 +1,5 @@
 using System;
-using System.Reflection;
-using System.Windows.Forms;
-using System.Data;
-using System.Linq;
-using Microsoft.VisualBasic;
-using DevExpress.XtraMap;
-using DevExpress.XtraMap.Drawing;
-using DotNetDBF;
 using Microsoft.Win32;
-using System.Security.Cryptography;
-using DevExpress.Map;
-using DE=DevExpress.Utils;
-using Microsoft.VisualBasic.FileIO;
 namespace WELROFEN.MapsDXNet{
     public partial class MapsDXNet : WELROFEN.MapsDXNet.EmbeddableUserControl, IMapsDXNet, IProvideClassInfo
     {

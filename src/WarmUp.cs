@@ -1,13 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using System.Runtime.Loader;
 using System.Threading;
-using System.Windows.Forms;
-using System.Diagnostics.CodeAnalysis;
-using Microsoft.Win32;
-using DevExpress.XtraMap;
-using DevExpress.Utils.Menu;
 
 namespace WELROFEN.MapsDXNet
 {
