@@ -6,7 +6,7 @@ namespace WELROFEN.MapsDXNet;
 /// APL-facing surface of the MapsDXNet ActiveX/COM component.
 /// </summary>
 [ComVisible(true)]
-[Guid("b38d2c71-4b04-4309-9979-78315f9c0d23")]
+[Guid(MapsDXNet.InterfaceId)]
 public interface IMapsDXNet
 {
     // ------------------ Properties (getters/setters) ------------------

@@ -6,7 +6,7 @@ namespace WELROFEN.MapsDXNet;
 /// COM events raised by the MapsDXNet ActiveX control.
 /// </summary>
 [ComVisible(true)]
-[Guid("e316ec68-c40d-42a7-94a2-deb0b4548e13")]
+[Guid(MapsDXNet.EventsId)]
 [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 public interface IMapsDXNetEvents
 {

@@ -6,7 +6,7 @@ namespace WELROFEN.MapsDXNet;
 /// Warm-up handshake exposed by the map COM host.
 /// </summary>
 [ComVisible(true)]
-[Guid("18243ce6-5abe-4efd-9890-d0ffa040312e")]
+[Guid(WarmUp.InterfaceId)]
 public interface IWarmUp
 {
     /// <summary>

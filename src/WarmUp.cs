@@ -5,11 +5,8 @@ using System.Threading;
 
 namespace WELROFEN.MapsDXNet
 {
-    /// <summary>
-    /// This GUID must stay equal to ClassId below.
-    /// </summary>
     [ComVisible(true)]
-    [Guid("c6a9e29b-1da3-4a6f-b68b-e47e92f86e8b")]
+    [Guid(ClassId)]
     [ClassInterface(ClassInterfaceType.None)]
     [ComDefaultInterface(typeof(IWarmUp))]
     public class WarmUp : IWarmUp, IProvideClassInfo
