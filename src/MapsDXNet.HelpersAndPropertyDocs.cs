@@ -159,7 +159,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 		// it either.
 		var cities = partialName.Trim() == ""
 			? Cities
-			: Cities.Where(c => c.Town.Contains(partialName)).Select(c => c).ToList();
+			: Cities.Where(c => c.Town.Contains(partialName)).ToList();
 
 		// One row per city with the columns country, town, latitude and longitude. No match gives
 		// a 0×4 matrix.
@@ -272,7 +272,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 				default:
 					// For an unknown type the user is told, and that entry of the returned array
 					// stays null.
-					MessageBox.Show("Field type: " + (string)fields[i, 1] + " not found!\nChange the ToDBFields method!");
+					MessageBox.Show("Field type: " + fields[i, 1] + " not found!\nChange the ToDBFields method!");
 					break;
 			}
 		}

@@ -539,8 +539,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 
         using (DBFReader dbfReader = new DBFReader(this.DataFileName))
         {
-            DBFField[] fields = dbfReader.Fields;
-            nbFields = fields.Length;
+            nbFields = dbfReader.Fields.Length;
         }
 
         return nbFields;
@@ -627,9 +626,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                 dbfReader.CharEncoding = Encoding.GetEncoding(1252);
                 DBFField[] fields = dbfReader.Fields;
 
-                int nb2read = (nbRecords == 0 ? dbfReader.RecordCount : Math.Min(nbRecords, dbfReader.RecordCount));
-                int intcol = 0;
-                nb2read += intcol;
+                int nb2read = nbRecords == 0 ? dbfReader.RecordCount : Math.Min(nbRecords, dbfReader.RecordCount);
                 data = new object[nb2read];
 
                 int fieldIndex = -1;
@@ -649,7 +646,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                     // same.
                     return new string[0];
                 }
-                for (int i = intcol; i < nb2read; i++)
+                for (int i = 0; i < nb2read; i++)
                 {
                     var singlerecord = dbfReader.NextRecord();
                 if (singlerecord[fieldIndex] == null)
@@ -726,7 +723,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                 int correspondingRecordLine = -1;
                 if (identifierList[i] is string)
                 {
-                    string val = ((object)identifierList[i] as string);
+                    string val = (string)identifierList[i];
                     for (int j = 0; j < data.GetLength(0); j++)
                     {
                         if ((string)data[j, identifierPos] == val)

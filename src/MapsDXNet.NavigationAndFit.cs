@@ -75,7 +75,7 @@ namespace WELROFEN.MapsDXNet
 
 				RequestFit();
 			}
-			catch (Exception ex) { }
+			catch { }
 		}
 
 		private void MapControl1_Click(object sender, EventArgs e)
@@ -98,9 +98,8 @@ namespace WELROFEN.MapsDXNet
 			if (mapItems.Any())
 			{
 				var mapItem = mapItems.First();
-				var refl = MapLayer.GetItemSourceObject(mapItem);
 				// path
-				var item = (MapPath)refl;
+				var item = (MapPath)MapLayer.GetItemSourceObject(mapItem);
 				// get all points of the item
 				var points = ((ISupportCoordPoints)item).Points;
 				var pointElements = new List<double[]>();
@@ -159,7 +158,6 @@ namespace WELROFEN.MapsDXNet
 		public void GoEast(double degrees)
 		{
 			LicenseGuard.Ensure();
-			CenterPoint[1] += degrees;
 			CenterPoint = new double[] {
 			CenterPoint[0],
 			CenterPoint[1] + degrees
@@ -373,11 +371,10 @@ namespace WELROFEN.MapsDXNet
 				{
 					var mapShape = (MapShape)shape;
 					if (mapShape.Attributes[attribute]?.Value?.ToString().Trim().ToLower()
-						== value.ToString().Trim().ToLower() &&
+						== value.Trim().ToLower() &&
 						mapShape is ISupportCoordPoints)
 					{
-						var iscp = (ISupportCoordPoints)mapShape;
-						var coordPoints = iscp.Points;
+						var coordPoints = ((ISupportCoordPoints)mapShape).Points;
 						result = new double[2, coordPoints.Count];
 						for (int i = 0; i < coordPoints.Count; i++)
 						{

@@ -595,7 +595,7 @@ namespace WELROFEN.MapsDXNet
 					SizeLegendItem slegend = new SizeLegendItem();
 					slegend.MarkerSize = markerSize;
 					slegend.Text = val.ToString();
-					slegend.Value = (double)val;
+					slegend.Value = val;
 					sizeLegend1.CustomItems.Add(slegend);
 				}
 				mapControl1.Legends.Clear();
@@ -640,7 +640,7 @@ namespace WELROFEN.MapsDXNet
 					BubbleData bubbleData = new BubbleData();
 					bubbleData.Lat = coords.GetY();
 					bubbleData.Lon = coords.GetX();
-					bubbleData.Val = Convert.ToDouble(((MapItem)shape).Attributes[bubbleAttribute].Value);
+					bubbleData.Val = Convert.ToDouble(shape.Attributes[bubbleAttribute].Value);
 					for (int index = 0; index < bubbleTooltipAttributes.Length; index++)
 					{
 						if (bubbleTooltipAttributes[index].Trim().Length > 0)
@@ -650,16 +650,16 @@ namespace WELROFEN.MapsDXNet
 							{
 								// Entry 0 is always read by its own attribute name, even in column
 								// mode. Only the first ten entries are used.
-								case 0: bubbleData.Field1 = ((MapItem)shape).Attributes[bubbleTooltipAttributes[index]].Value.ToString(); break;
-								case 1: bubbleData.Field2 = ((MapItem)shape).Attributes[attr].Value.ToString(); break;
-								case 2: bubbleData.Field3 = ((MapItem)shape).Attributes[attr].Value.ToString(); break;
-								case 3: bubbleData.Field4 = ((MapItem)shape).Attributes[attr].Value.ToString(); break;
-								case 4: bubbleData.Field5 = ((MapItem)shape).Attributes[attr].Value.ToString(); break;
-								case 5: bubbleData.Field6 = ((MapItem)shape).Attributes[attr].Value.ToString(); break;
-								case 6: bubbleData.Field7 = ((MapItem)shape).Attributes[attr].Value.ToString(); break;
-								case 7: bubbleData.Field8 = ((MapItem)shape).Attributes[attr].Value.ToString(); break;
-								case 8: bubbleData.Field9 = ((MapItem)shape).Attributes[attr].Value.ToString(); break;
-								case 9: bubbleData.Field10 = ((MapItem)shape).Attributes[attr].Value.ToString(); break;
+								case 0: bubbleData.Field1 = shape.Attributes[bubbleTooltipAttributes[index]].Value.ToString(); break;
+								case 1: bubbleData.Field2 = shape.Attributes[attr].Value.ToString(); break;
+								case 2: bubbleData.Field3 = shape.Attributes[attr].Value.ToString(); break;
+								case 3: bubbleData.Field4 = shape.Attributes[attr].Value.ToString(); break;
+								case 4: bubbleData.Field5 = shape.Attributes[attr].Value.ToString(); break;
+								case 5: bubbleData.Field6 = shape.Attributes[attr].Value.ToString(); break;
+								case 6: bubbleData.Field7 = shape.Attributes[attr].Value.ToString(); break;
+								case 7: bubbleData.Field8 = shape.Attributes[attr].Value.ToString(); break;
+								case 8: bubbleData.Field9 = shape.Attributes[attr].Value.ToString(); break;
+								case 9: bubbleData.Field10 = shape.Attributes[attr].Value.ToString(); break;
 							}
 						}
 					}

@@ -59,9 +59,7 @@ namespace WELROFEN.MapsDXNet
             Stopwatch watch = Stopwatch.StartNew();
             try
             {
-                IDisposable toClose = new MapsDXNet() as IDisposable;
-                if (toClose != null)
-                    toClose.Dispose();
+                new MapsDXNet().Dispose();
             }
             catch (Exception ex)
             {
