@@ -17,24 +17,24 @@ namespace WELROFEN.MapsDXNet
         public static City FromCsv(string csvLine)
         {
             string[] values = csvLine.Split(',');
-            City City = new City();
+            City city = new City();
             try
             {
-                City.Country = values[0];
-                City.Town = values[1];
+                city.Country = values[0];
+                city.Town = values[1];
                 // The file's numbers use a dot whatever the culture. A missing or bad field blanks the
                 // whole city to "" and 0, 0.
-                City.Latitude = Double.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture);
-                City.Longitude = Double.Parse(values[3], System.Globalization.CultureInfo.InvariantCulture);
+                city.Latitude = Double.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture);
+                city.Longitude = Double.Parse(values[3], System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {
-                City.Country = "";
-                City.Town = "";
-                City.Latitude = 0;
-                City.Longitude = 0;
+                city.Country = "";
+                city.Town = "";
+                city.Latitude = 0;
+                city.Longitude = 0;
             }
-            return City;
+            return city;
         }
     }
 }

@@ -15,24 +15,24 @@ namespace WELROFEN.MapsDXNet
         public static Country FromCsv(string csvLine)
         {
             string[] values = csvLine.Split(',');
-            Country Country = new Country();
+            Country country = new Country();
             try
             {
-                Country.Name = values[0];
-                Country.ISO2Code = values[1];
-                Country.ISO3Code = values[2];
+                country.Name = values[0];
+                country.ISO2Code = values[1];
+                country.ISO3Code = values[2];
                 // A missing field or a non-integer code resets every field, not just this one, to
                 // "" and 0.
-                Country.ISONumCode = int.Parse(values[3]);
+                country.ISONumCode = int.Parse(values[3]);
             }
             catch
             {
-                Country.Name = "";
-                Country.ISO2Code = "";
-                Country.ISO3Code = "";
-                Country.ISONumCode = 0;
+                country.Name = "";
+                country.ISO2Code = "";
+                country.ISO3Code = "";
+                country.ISONumCode = 0;
             }
-            return Country;
+            return country;
         }
     }
 }

@@ -89,11 +89,11 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 			DotNetDBF.DBFField[] fields = dbfReader.Fields;
 			// 0 reads every record, and a count above RecordCount is clipped to RecordCount.
 			int nbRowsToRead = nbRecords == 0 ? dbfReader.RecordCount : Math.Min(nbRecords, dbfReader.RecordCount);
-			int index0 = isColHeaders ? 1 : 0;
+			int firstRecordRow = isColHeaders ? 1 : 0;
 
 			// The row count includes the header row. For example, 10 records with nbRecords 3 and
 			// headers give 3 + 1 = 4 rows.
-			nbRowsToRead += index0;
+			nbRowsToRead += firstRecordRow;
 			object[,] dbRead = new object[nbRowsToRead, fields.Length];
 
 			// Put column headers in row 0
@@ -108,7 +108,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 			}
 
 			// Put field values
-			for (int i = index0; i < nbRowsToRead; i++)
+			for (int i = firstRecordRow; i < nbRowsToRead; i++)
 			{
 				// Records are read sequentially in file order, one per result row.
 				object[] record = dbfReader.NextRecord();
@@ -208,17 +208,17 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 		bool cartesian = shapeFile.Cartesian;
 
 		// Fit all the shapes on the map as soon as the data is loaded
-		VectorItemsLayer layer2 = fitLayer = MapLayer;
+		VectorItemsLayer layer = fitLayer = MapLayer;
 		// Removing the handler before adding it keeps exactly one subscription, so repeated loads
 		// on the same layer do not fit the map several times per load.
-		layer2.DataLoaded -= Layer_DataLoaded;
-		layer2.DataLoaded += Layer_DataLoaded;
+		layer.DataLoaded -= Layer_DataLoaded;
+		layer.DataLoaded += Layer_DataLoaded;
 		// The handler is attached before Data is assigned, so it is in place when the new data
 		// raises DataLoaded.
-		layer2.Data = CreateData(fileName, cartesian);
+		layer.Data = CreateData(fileName, cartesian);
 
 		// Shape titles are shown for every loaded shapefile.
-		layer2.ShapeTitlesVisibility = VisibilityMode.Visible;
+		layer.ShapeTitlesVisibility = VisibilityMode.Visible;
 	}
 
 	/// <summary>
@@ -227,47 +227,47 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 	/// </summary>
 	DotNetDBF.DBFField[] ToDBFFields(object[,] fields)
 	{
-		var DBFFields = new DotNetDBF.DBFField[fields.GetLength(0)];
-		for (int i = 0; i < DBFFields.Length; i++)
+		var dbfFields = new DotNetDBF.DBFField[fields.GetLength(0)];
+		for (int i = 0; i < dbfFields.Length; i++)
 		{
 			// The type name is matched after trimming and ignoring case.
 			switch (((string)fields[i, 1]).Trim().ToLower())
 			{
 				case "autoincrement":
 					// An autoincrement field always gets 0 decimals, whatever column 3 holds.
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Autoincrement, (int)fields[i, 2], 0);
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Autoincrement, (int)fields[i, 2], 0);
 					break;
 				case "binary":
 					// The length goes through Convert.ToInt32 here, so any convertible number is
 					// accepted. Where the code uses an (int) cast, the cell must hold a boxed
 					// Int32.
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Binary, Convert.ToInt32(fields[i, 2]));
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Binary, Convert.ToInt32(fields[i, 2]));
 					break;
 				case "char":
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Char, (int)fields[i, 2]);
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Char, (int)fields[i, 2]);
 					break;
 				case "date":
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Date, (int)fields[i, 2]);
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Date, (int)fields[i, 2]);
 					break;
 				case "double":
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Double, (int)fields[i, 2], (int)fields[i, 3]);
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Double, (int)fields[i, 2], (int)fields[i, 3]);
 					break;
 				case "float":
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Float, (int)fields[i, 2], (int)fields[i, 3]);
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Float, (int)fields[i, 2], (int)fields[i, 3]);
 					break;
 				case "logical":
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Logical, Convert.ToInt32(fields[i, 2]));
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Logical, Convert.ToInt32(fields[i, 2]));
 					break;
 				case "long":
 					// Only the decimal count goes through Convert.ToInt32. The length still has to
 					// be a boxed Int32.
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Long, (int)fields[i, 2], Convert.ToInt32(fields[i, 3]));
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Long, (int)fields[i, 2], Convert.ToInt32(fields[i, 3]));
 					break;
 				case "numeric":
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Numeric, (int)fields[i, 2], (int)fields[i, 3]);
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Numeric, (int)fields[i, 2], (int)fields[i, 3]);
 					break;
 				case "timestamp":
-					DBFFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Timestamp, (int)fields[i, 2]);
+					dbfFields[i] = new DotNetDBF.DBFField((string)fields[i, 0], DotNetDBF.NativeDbType.Timestamp, (int)fields[i, 2]);
 					break;
 				default:
 					// For an unknown type the user is told, and that entry of the returned array
@@ -276,7 +276,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 					break;
 			}
 		}
-		return DBFFields;
+		return dbfFields;
 	}
 
 	#region Documentation

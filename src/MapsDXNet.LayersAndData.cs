@@ -42,14 +42,14 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
     {
         MiniMapImageTilesLayer minimapLayer = new MiniMapImageTilesLayer();
 
-        OpenStreetMapDataProvider ts = new OpenStreetMapDataProvider();
-        ts.Kind = OpenStreetMapKind.Basic;
-        ts.TileUriTemplate = "https://tile.openstreetmap.org/{1}/{2}/{3}.png";
+        OpenStreetMapDataProvider dataProvider = new OpenStreetMapDataProvider();
+        dataProvider.Kind = OpenStreetMapKind.Basic;
+        dataProvider.TileUriTemplate = "https://tile.openstreetmap.org/{1}/{2}/{3}.png";
         // Uses the same handler as the main layer, so mini map tile requests carry the same
         // User-Agent.
-        ts.WebRequest += OpenStreetMapDataProvider1_WebRequest;
+        dataProvider.WebRequest += OpenStreetMapDataProvider_WebRequest;
 
-        minimapLayer.DataProvider = ts;
+        minimapLayer.DataProvider = dataProvider;
 
         return minimapLayer;
     }
@@ -217,7 +217,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
         mapControl1.Layers.Add(imageLayer1);
 
         OpenStreetMapDataProvider openStreetMapDataProvider = new OpenStreetMapDataProvider();
-        openStreetMapDataProvider.WebRequest += OpenStreetMapDataProvider1_WebRequest;
+        openStreetMapDataProvider.WebRequest += OpenStreetMapDataProvider_WebRequest;
         openStreetMapDataProvider.TileUriTemplate = @"https://tile.openstreetmap.org/{1}/{2}/{3}.png";
 
         imageLayer1.DataProvider = openStreetMapDataProvider;
@@ -230,7 +230,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
     /// The version number is read from the current assembly, so the string stays in sync with
     /// the deployed DLL without manual edits.
     /// </remarks>
-    private void OpenStreetMapDataProvider1_WebRequest(object sender, MapWebRequestEventArgs e)
+    private void OpenStreetMapDataProvider_WebRequest(object sender, MapWebRequestEventArgs e)
     {
         Version version = Assembly.GetExecutingAssembly().GetName().Version;
         // Minor is padded to two digits, so assembly version 3.7 is sent as
@@ -270,10 +270,10 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 
         if (isString)
         {
-            KeyColorColorizer colorzer = new KeyColorColorizer();
-            colorzer.ItemKeyProvider = new AttributeItemKeyProvider { AttributeName = attribute };
-            colorzer.PredefinedColorSchema = PredefinedColorSchema.Palette;
-            MapLayer.Colorizer = colorzer;
+            KeyColorColorizer colorizer = new KeyColorColorizer();
+            colorizer.ItemKeyProvider = new AttributeItemKeyProvider { AttributeName = attribute };
+            colorizer.PredefinedColorSchema = PredefinedColorSchema.Palette;
+            MapLayer.Colorizer = colorizer;
         }
         else
         {
@@ -439,12 +439,12 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 
                 for (int j = 0; j < data2parse.GetLength(0); j++)
                 {
-                    object[] data2Write = new object[resultFields.Length];
-                    for (int i = 0; i < data2Write.Length; i++)
+                    object[] recordValues = new object[resultFields.Length];
+                    for (int i = 0; i < recordValues.Length; i++)
                     {
-                        data2Write[i] = data2parse[j, i];
+                        recordValues[i] = data2parse[j, i];
                     }
-                    writer.WriteRecord(data2Write);
+                    writer.WriteRecord(recordValues);
                     recordWritten++;
                 }
             }
@@ -576,8 +576,8 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
             // 10 records with nbRecords 3 and headers give 4 rows.
             int nb2read = nbRecords == 0 ? dbfReader.RecordCount : Math.Min(nbRecords, dbfReader.RecordCount);
             // With headers, row 0 holds the field names and records start at row 1.
-            int intcol = isColHeaders ? 1 : 0;
-            nb2read += intcol;
+            int firstRecordRow = isColHeaders ? 1 : 0;
+            nb2read += firstRecordRow;
             data = new object[nb2read, fields.Length];
 
             if (isColHeaders)
@@ -588,7 +588,7 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
                 }
             }
 
-            for (int j = intcol; j < nb2read; j++)
+            for (int j = firstRecordRow; j < nb2read; j++)
             {
                 var singlerecord = dbfReader.NextRecord();
                 for (int i = 0; i < singlerecord.Length; i++)
@@ -799,12 +799,12 @@ public partial class MapsDXNet : EmbeddableUserControl, IMapsDXNet, IProvideClas
 
                     for (int j = 0; j < data2write.GetLength(0); j++)
                     {
-                        object[] data2Write = new object[resultFields.Length];
-                        for (int i = 0; i < data2Write.Length; i++)
+                        object[] recordValues = new object[resultFields.Length];
+                        for (int i = 0; i < recordValues.Length; i++)
                         {
-                            data2Write[i] = data2write[j, i];
+                            recordValues[i] = data2write[j, i];
                         }
-                        writer.WriteRecord(data2Write);
+                        writer.WriteRecord(recordValues);
                         recordWritten++;
                     }
                 }

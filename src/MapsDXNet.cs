@@ -276,7 +276,7 @@ namespace WELROFEN.MapsDXNet
 		/// The folder part is lower-cased and any "file:\" prefix is stripped, so callers comparing
 		/// paths get lower case.
 		/// </summary>
-		public string AssemblyName { get { String S = Assembly.GetExecutingAssembly().GetName().Name; return Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location).ToLower().Replace(@"file:\", "").Trim(), S + ".dll"); } }
+		public string AssemblyName { get { string name = Assembly.GetExecutingAssembly().GetName().Name; return Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location).ToLower().Replace(@"file:\", "").Trim(), name + ".dll"); } }
 
 		public string AssemblyPath { get { return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location).ToLower().Replace(@"file:\", "").Trim(); } }
 
@@ -432,8 +432,8 @@ namespace WELROFEN.MapsDXNet
 					// FilesFolder. For example, " World.SHP" becomes <FilesFolder>\world.shp. The
 					// array is stored before conversion, so a value that fails here stays in
 					// ShapeFileDef after the error message.
-					var S = Convert.ToString(shapeFileDef[0]).Trim().ToLower(); if (S.EndsWith(".shp")) S = S.Replace(".shp", "");
-					ShapeFileClass.Name = Path.Combine(FilesFolder, S + ".shp");
+					var name = Convert.ToString(shapeFileDef[0]).Trim().ToLower(); if (name.EndsWith(".shp")) name = name.Replace(".shp", "");
+					ShapeFileClass.Name = Path.Combine(FilesFolder, name + ".shp");
 					ShapeFileClass.Clear = Convert.ToBoolean(shapeFileDef[1]);
 					ShapeFileClass.Cartesian = Convert.ToBoolean(shapeFileDef[2]);
 					shapeFile = new ShapeFile { Name = Path.GetFileNameWithoutExtension(ShapeFileClass.Name), Clear = ShapeFileClass.Clear, Cartesian = ShapeFileClass.Cartesian };
