@@ -745,11 +745,11 @@ namespace WELROFEN.MapsDXNet
 		}
 
 		/// <summary>
-		/// The 0.92 factor leaves about 4% margin on each side. For example, a 400×200 extent in an
+		/// FitMargin leaves 4% margin on each side. For example, a 400×200 extent in an
 		/// 800×600 room gives min(1.84, 2.76) = 1.84.
 		/// </summary>
 		private static double FitScale(Rectangle room, double w0, double h0)
-			=> Math.Min(room.Width * 0.92 / w0, room.Height * 0.92 / h0);
+			=> Math.Min(room.Width * (1 - 2 * FitMargin) / w0, room.Height * (1 - 2 * FitMargin) / h0);
 
 		private static IEnumerable<CoordPoint> ItemPoints(MapItem item)
 		{

@@ -293,7 +293,7 @@ namespace WELROFEN.MapsDXNet
 		public bool CalledFromAPL { get; set; }
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public double[] CenterPoint { get { return [((GeoPoint)mapControl1.CenterPoint).Latitude, ((GeoPoint)mapControl1.CenterPoint).Longitude]; } set { mapControl1.CenterPoint = (CoordPoint)new GeoPoint(value[0],value[1]); } }
+		public double[] CenterPoint { get { return [((GeoPoint)mapControl1.CenterPoint).Latitude, ((GeoPoint)mapControl1.CenterPoint).Longitude]; } set { mapControl1.CenterPoint = new GeoPoint(value[0],value[1]); } }
 
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public string DataFileName
